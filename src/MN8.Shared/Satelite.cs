@@ -4,15 +4,6 @@ using RdmTools.Lib.GeoData;
 
 namespace MN8.Shared.Helper
 {
-  public interface ISateliteData
-  {
-    void CheckValidMonth(short monthNumber);
-    string GetDataFile(short monthNumber);
-    string GetMetaFile(short monthNumber);
-    RcpGeoData GetGeoDataForMonth(short monthNumber);
-  }
-
-
   public class SateliteData : ISateliteData
   {
     private readonly string _dataDir;

@@ -7,16 +7,6 @@ using MN8.Shared;
 
 namespace MN8.Shared.Translation
 {
-  public interface ITranslationProvider
-  {
-    object Translate(string key);
-
-    IEnumerable<CultureInfo> Languages
-    {
-      get;
-    }
-  }
-
   public class ResxTranslationProvider : ITranslationProvider
   {
     private readonly ResourceManager _resourceManager;
