@@ -21,6 +21,11 @@ namespace MN8.Shared.Helper
     private const string Topo8dFile = "topo_8d.png";
     private const string Topo30File = "topo_30.png";
 
+    /// <summary>
+    /// Base URL of the terrain web service that <see cref="GetAltitudeOnline"/> asks.
+    /// </summary>
+    public static string ServiceBaseUrl { get; set; } = "https://mdx.selrator.example/api_v1";
+
     private readonly GeoData _topo8dData;
     private readonly GeoData _topo30Data;
     private readonly Dtm3Grid _dmt3Grid;
@@ -87,7 +92,7 @@ namespace MN8.Shared.Helper
 
     public int GetAltitudeOnline(double lat, double lon)
     {
-      const string baseUrl = "https://mdx.selrator.example/api_v1";
+      string baseUrl = ServiceBaseUrl;
       const string key = "YOUR_API_KEY";
 
       string url = FormattableString.Invariant(

@@ -14,6 +14,11 @@ namespace MN8.Shared.Geo
 {
     public sealed class HorizonCalculator
     {
+        /// <summary>
+        /// Base URL of the horizon web service that <see cref="GetHorizonFromRemote"/> asks.
+        /// </summary>
+        public static string ServiceBaseUrl { get; set; } = "https://horizon-service.example/api_v1";
+
         readonly string _dataDirectory;
         readonly string _dtm3DataDirectory;
         readonly Horizon _flatHorizon;
@@ -94,7 +99,7 @@ namespace MN8.Shared.Geo
         public Horizon GetHorizonFromRemote(Coords coords)
         {
             var apiKey = "<API_KEY>";
-            var uri = FormattableString.Invariant($"https://horizon-service.example/api_v1?key={apiKey}&source=turbidity&service=meteonorm")
+            var uri = FormattableString.Invariant($"{ServiceBaseUrl}?key={apiKey}&source=turbidity&service=meteonorm")
                 + FormattableString.Invariant($"&action=legacyhorizon&lat={coords.Lat:0.000}&lon={coords.Lon:0.000}");
             var horizon = new Horizon();
 
