@@ -71,8 +71,9 @@ namespace RdmTools.Lib.GeoData
         }
 
         /// <summary>
-        /// [i, j] is the altitude i columns east and j rows north of the cell width/2 columns west
-        /// and height/2 rows south of centre; cells past the tile's edge repeat the nearest edge cell.
+        /// [i, j] is the altitude i columns east and j rows north of the cell 300 columns west and 300 rows
+        /// south of centre, so that centre is at [300, 300] as HorizonCalculator keeps it; cells past the
+        /// tile's edge repeat the nearest edge cell.
         /// </summary>
         public dynamic[,] GetGrid(LatLon centre, int width, int height)
         {
@@ -80,10 +81,10 @@ namespace RdmTools.Lib.GeoData
             var grid = new dynamic[width, height];
             for (int i = 0; i < width; i++)
             {
-                int x = Math.Min(Math.Max(cx - width / 2 + i, 0), Width - 1);
+                int x = Math.Min(Math.Max(cx - 300 + i, 0), Width - 1);
                 for (int j = 0; j < height; j++)
                 {
-                    grid[i, j] = Raw(x, Math.Min(Math.Max(cy + height / 2 - j, 0), Height - 1));
+                    grid[i, j] = Raw(x, Math.Min(Math.Max(cy + 300 - j, 0), Height - 1));
                 }
             }
             return grid;

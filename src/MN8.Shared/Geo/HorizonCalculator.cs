@@ -73,7 +73,7 @@ namespace MN8.Shared.Geo
                 // This doesn't solve the issue completely but reduces it a lot
                 // remove spikes from data 1 point away from observer
                 SpikesFromShuttleDtmCorr(ref zzz, gridWidth, gridHeight);
-                ph = Math.Max(ph, zzz[300, 300]);
+                ph = Math.Max(ph, zzz[Math.Min(300, gridWidth - 1), Math.Min(300, gridHeight - 1)]);
 
                 var horizonDistance = new int[360];
 
@@ -185,8 +185,8 @@ namespace MN8.Shared.Geo
                int stepX = (int)Math.Round(i*Math.Sin(rad) + numberOfPoints);
                int stepY = (int)Math.Round(i*Math.Cos(rad) + numberOfPoints);
                double horizon_distance = 92.6 * Math.Sqrt(Math.Pow((stepX - 300), 2) + Math.Pow((stepY - 300), 2));
-               stepX = Math.Min(stepX, gridWidth);
-               stepY = Math.Min(stepY, gridHeight);
+               stepX = Math.Min(stepX, gridWidth - 1);
+               stepY = Math.Min(stepY, gridHeight - 1);
                double tmp = 180 * Math.Atan((zzz[stepX,stepY] - ph) / horizon_distance) / Math.PI;
                if(tmp <= horizon[g])
                   continue;
@@ -205,9 +205,9 @@ namespace MN8.Shared.Geo
          FilterSpike1(ref horizon);
          FilterSpike234(ref horizon, 358, 2);
          FilterSpike234(ref horizon, 357, 3);
-         FilterSpike234(ref horizon, 357, 4);
+         FilterSpike234(ref horizon, 356, 4);
          FilterSpike5(ref horizon);
-         FilterSpike234(ref horizon, 357, 4);
+         FilterSpike234(ref horizon, 356, 4);
          FilterSpike234(ref horizon, 357, 3);
          FilterSpike234(ref horizon, 358, 2);
          FilterSpike1(ref horizon);
@@ -241,7 +241,7 @@ namespace MN8.Shared.Geo
 
       void FilterSpike5(ref short[] horizonTmp)
       {
-         for(int deg = 1; deg < 356; deg++)
+         for(int deg = 1; deg < 355; deg++)
          {
             if((horizonTmp[deg]   - horizonTmp[deg-1]    > 6) && 
                (horizonTmp[deg+1] - horizonTmp[deg-1]    > 6) &&
