@@ -67,18 +67,18 @@ namespace MN8.Shared.Geo
                 int gridWidth = stopX - startX;
                 int gridHeight = stopY - startY;
 
-                dynamic[,] zzz = tile.GetGrid(location, gridWidth, gridHeight);
+                dynamic[,] altitudes = tile.GetGrid(location, gridWidth, gridHeight);
 
                 // Shuttle DTM has spikes in steep mountains
                 // This doesn't solve the issue completely but reduces it a lot
                 // remove spikes from data 1 point away from observer
-                SpikesFromShuttleDtmCorr(ref zzz, gridWidth, gridHeight);
-                ph = Math.Max(ph, zzz[Math.Min(300, gridWidth - 1), Math.Min(300, gridHeight - 1)]);
+                SpikesFromShuttleDtmCorr(ref altitudes, gridWidth, gridHeight);
+                ph = Math.Max(ph, altitudes[Math.Min(300, gridWidth - 1), Math.Min(300, gridHeight - 1)]);
 
                 var horizonDistance = new int[360];
 
                 // find horizon in 360 deg equidistant in a 600*600 grid, where 300*300 indicates the receiver
-                var horizonTmp = FindHorizon(ref horizonDistance, 300, zzz, gridWidth, gridHeight, ph);
+                var horizonTmp = FindHorizon(ref horizonDistance, 300, altitudes, gridWidth, gridHeight, ph);
 
                 FilterSpike(ref horizonTmp);
                 var maxHoriz = NearHorizonFilter(ref horizonTmp, horizonDistance);
@@ -143,17 +143,15 @@ namespace MN8.Shared.Geo
             return horizon;
         }
 
-      void SpikesFromShuttleDtmCorr(ref dynamic[,] zzz, int gridWidth, int gridHeight)
+      void SpikesFromShuttleDtmCorr(ref dynamic[,] altitudes, int gridWidth, int gridHeight)
       {
          for(int i = 1; i < gridWidth-1; i++)
          {
             for(int j = 0; j < gridHeight; j++)
             {
-               dynamic sd1 = zzz[i,j]-zzz[i-1,j] > 300; 
-
-               if(sd1 && zzz[i,j]-zzz[i+1,j] > 300)
+               if(altitudes[i,j]-altitudes[i-1,j] > 300 && altitudes[i,j]-altitudes[i+1,j] > 300)
                {
-                  zzz[i,j] = (short)(0.5*(zzz[i-1,j]+zzz[i+1,j]));
+                  altitudes[i,j] = (short)(0.5*(altitudes[i-1,j]+altitudes[i+1,j]));
                }
             }
          }
@@ -162,11 +160,9 @@ namespace MN8.Shared.Geo
          {
             for(int i = 0; i < gridWidth; i++)
             {
-               dynamic sd1 = zzz[i,j]-zzz[i, j-1] > 300; 
-
-               if(sd1 && zzz[i,j]-zzz[i, j+1] > 300)
+               if(altitudes[i,j]-altitudes[i, j-1] > 300 && altitudes[i,j]-altitudes[i, j+1] > 300)
                {
-                  zzz[i,j] = (short)(0.5*(zzz[i, j-1]+zzz[i,j+1]));
+                  altitudes[i,j] = (short)(0.5*(altitudes[i, j-1]+altitudes[i,j+1]));
                }
             }
          }
@@ -174,7 +170,7 @@ namespace MN8.Shared.Geo
 
 
 
-      short[] FindHorizon(ref int[] horizonDistance, int numberOfPoints, dynamic[,] zzz, int gridWidth, int gridHeight, double ph)
+      short[] FindHorizon(ref int[] horizonDistance, int numberOfPoints, dynamic[,] altitudes, int gridWidth, int gridHeight, double ph)
       {
          var horizon = new short[360];
          for(int g = 0; g < 360; g++)
@@ -184,10 +180,10 @@ namespace MN8.Shared.Geo
             {
                int stepX = (int)Math.Round(i*Math.Sin(rad) + numberOfPoints);
                int stepY = (int)Math.Round(i*Math.Cos(rad) + numberOfPoints);
-               double horizon_distance = 92.6 * Math.Sqrt(Math.Pow((stepX - 300), 2) + Math.Pow((stepY - 300), 2));
+               double horizon_distance = 92.6 * Math.Sqrt(Math.Pow((stepX - numberOfPoints), 2) + Math.Pow((stepY - numberOfPoints), 2));
                stepX = Math.Min(stepX, gridWidth - 1);
                stepY = Math.Min(stepY, gridHeight - 1);
-               double tmp = 180 * Math.Atan((zzz[stepX,stepY] - ph) / horizon_distance) / Math.PI;
+               double tmp = 180 * Math.Atan((altitudes[stepX,stepY] - ph) / horizon_distance) / Math.PI;
                if(tmp <= horizon[g])
                   continue;
 
