@@ -28,7 +28,7 @@ namespace MN8.Shared.Helper
 
     private readonly GeoData _topo8dData;
     private readonly GeoData _topo30Data;
-    private readonly Dtm3Grid _dmt3Grid;
+    private readonly Dtm3Grid _dtm3Grid;
 
     /// <summary>
     /// </summary>
@@ -43,7 +43,7 @@ namespace MN8.Shared.Helper
       _topo30Data = new GeoData(Path.Combine(dataDir, Topo30File),
           new RcpPositionEncoder(0.5, 0.5, -90.0, -180.0, 720), null);
 
-      _dmt3Grid = new Dtm3Grid(dtm3DataDir ?? dataDir,"dtm3_");
+      _dtm3Grid = new Dtm3Grid(dtm3DataDir ?? dataDir,"dtm3_");
     }
 
     public void Dispose()
@@ -86,7 +86,7 @@ namespace MN8.Shared.Helper
 
     public int GetAltitudePrecise(double lat, double lon)
     {
-      dynamic raw = _dmt3Grid.GetData(new LatLon(lat, lon));
+      dynamic raw = _dtm3Grid.GetData(new LatLon(lat, lon));
       return raw;
     }
 

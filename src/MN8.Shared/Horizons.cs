@@ -75,8 +75,8 @@ namespace MN8.Shared.Geo
 
         if (noRepeatedAltitude && prevAzimuth != 180)
         {
-          var elast = this.Last();
-          writer.WriteLine("180 " + elast.Elevation.ToString());
+          var lastPoint = this.Last();
+          writer.WriteLine("180 " + lastPoint.Elevation.ToString());
         }
       }
     }

@@ -122,9 +122,9 @@ namespace MN8.Shared.Helper
       CheckValidScenario(scenario);
       string scenarioName = scenario.ToString().ToLower();
       string periodName = period.Description();
-      var fmt = string.Format("{0}-{1}_{2}_{3:00}.png",
+      var fileName = string.Format("{0}-{1}_{2}_{3:00}.png",
         parameter, scenarioName, periodName, month);
-      return Path.Combine(_rcpDataDir, parameter, fmt);
+      return Path.Combine(_rcpDataDir, parameter, fileName);
     }
 
     /// <summary>

@@ -14,8 +14,8 @@ namespace MN8.Shared
     {
       if (e is System.Net.WebException)
       {
-        var  message = ((System.Net.WebException) e).Response?.GetResponseStream();
-        if (message != null) return new StreamReader(message).ReadToEnd();
+        var  responseStream = ((System.Net.WebException) e).Response?.GetResponseStream();
+        if (responseStream != null) return new StreamReader(responseStream).ReadToEnd();
       }
       return null;
     }

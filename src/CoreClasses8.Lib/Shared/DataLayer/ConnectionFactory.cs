@@ -50,15 +50,15 @@ namespace MN8.Shared.DataLayer
 		{
 			SQLiteConnectionStringBuilder connBuilder = new SQLiteConnectionStringBuilder();
 
-			string downloadFilePath = Path.Combine(dataDir, filename);
-			if (!File.Exists(downloadFilePath))
+			string filePath = Path.Combine(dataDir, filename);
+			if (!File.Exists(filePath))
 			{
-				throw new ArgumentException("Database file '" + downloadFilePath + "' not found");
+				throw new ArgumentException("Database file '" + filePath + "' not found");
 			}
 
 			connBuilder.Version = 3;
 			connBuilder.ReadOnly = readOnly;
-			connBuilder.DataSource = downloadFilePath.Replace(@"\\", @"\\\");
+			connBuilder.DataSource = filePath.Replace(@"\\", @"\\\");
 			if (password != null)
 			{
 				connBuilder.Password = password;
